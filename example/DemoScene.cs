@@ -166,7 +166,7 @@ public static class DemoScene
             Face("い", "I", new[] { "mouth_i" }, new[] { 100f }),
             Face("喜び", "Joy", new[] { "smile", "mouth_a" }, new[] { 100f, 40f }),
             Face("怒り", "Angry", new[] { "angry" }, new[] { 100f }, false, false),
-            Face("照れ", "Blush", new[] { "cheek" }, new[] { 100f }, effect: true),
+            Face("照れ", "Blush", new[] { "cheek", "smile" }, new[] { 100f, 60f }, effect: true),
             Face("涙", "Tears", new[] { "tear" }, new[] { 100f }, faceEdit: true),
             Face("驚き", "Surprise", new[] { "mouth_o", "brow_up" }, new[] { 100f, 80f }),
         };

@@ -26,4 +26,6 @@ static class Scene
 
     public static GameObject Find(string name) => Host.Objects.First(g => g.name == name);
     public static T Get<T>(string name) => Find(name).GetComponent<T>();
+    public static int Count(string name) => Host.Objects.Count(g => g.name == name);
+    public static Vector3 Position(string name) => Find(name).transform.position;
 }

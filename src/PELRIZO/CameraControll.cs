@@ -416,8 +416,8 @@ namespace PELRIZO
         #region ターゲットロックオン処理
         /// <summary>
         /// The counter only counts down while positive and clears the target on the frame it
-        /// crosses below zero. Only random-ray hits refresh it to keepfindtimer (0.3 s); a
-        /// centre-ray hit sets the target without refreshing it.
+        /// crosses below zero. Every hit, by a random ray or the centre ray, refreshes it to
+        /// keepfindtimer (0.3 s).
         /// </summary>
         private void CheckTarget()
         {
@@ -508,6 +508,7 @@ namespace PELRIZO
             // This fallback ray at the reticle catches a target the random rays missed.
             if (Physics.Raycast(MainCam.ScreenPointToRay(UIPosition), out hit, maxLockOnDistance, targetLayers))
             {
+                keepfindcounter = keepfindtimer;
                 return hit.transform;
             }
 
@@ -571,9 +572,9 @@ namespace PELRIZO
 
         public void SetCameraReset(float RotateSpeed)
         {
-            // Returns early when the world yaw is near 0, measured against world forward rather
-            // than this object's facing.
-            if (Mathf.Abs(CameraPivot.rotation.eulerAngles.y) < 0.05f) { return; }
+            // Returns early when the pivot's local yaw is near 0, that is, when it already faces
+            // this object's forward.
+            if (Mathf.Abs(CameraPivot.localRotation.eulerAngles.y) < 0.05f) { return; }
 
             // The fraction per frame is deltaTime × RotateSpeed. For example, speed 5 at 60 fps
             // moves about 8% of the remaining angle each frame. Only the yaw of the result is

@@ -91,6 +91,7 @@ namespace PELRIZO
                     // Restores the colour chosen at Start. It needs Start to have filled
                     // renderMaterials and OriginColorID first.
                     ColorChangeMaterialSettings[i].renderMaterials[ColorChangeMaterialSettings[i].matID].SetColor(PropertyName, ColorChangeMaterialSettings[i].PresetColor[ColorChangeMaterialSettings[i].OriginColorID]);
+                    ColorChangeMaterialSettings[i].NowColorID = ColorChangeMaterialSettings[i].OriginColorID;
                 }
             }
         }

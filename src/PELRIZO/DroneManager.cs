@@ -13,6 +13,11 @@ namespace PELRIZO
         [SerializeField, Header("(任意)ホーミングに対応する"), Tooltip("誘導弾＝SampleHomingを持つプレハブを生成すると、ターゲット指定できます。空欄の場合、プレイ時に取得を試みます")]
         public CameraControll cameraControll;
 
+        private void Awake()
+        {
+            if (cameraControll == null) { cameraControll = GetComponent<CameraControll>(); }
+        }
+
         public void ExeDrones()
         {
             // A zero deltaTime, as under timescale 0, drops the call so drones don't launch while

@@ -149,15 +149,18 @@ namespace PELRIZO
                         targetPosition = waypoints[currentWaypointIndex].wayposition.position;
                     }
                     // Drones face the target before the rotation fix is added on top of that
-                    // facing.
-                    transform.LookAt(currentWaypoint.target);
+                    // facing; with no target they keep their rotation.
+                    if (currentWaypoint.target != null)
+                    {
+                        transform.LookAt(currentWaypoint.target);
 
-                    // 現在の回転値を取得
-                    Vector3 localEulerAngles = transform.localRotation.eulerAngles;
-                    // 補正する回転値を取得
-                    Vector3 q = currentWaypoint.adjustrotate;
-                    // 回転を補正
-                    transform.localRotation = Quaternion.Euler(new Vector3(localEulerAngles.x + q.x, localEulerAngles.y + q.y, localEulerAngles.z + q.z));
+                        // 現在の回転値を取得
+                        Vector3 localEulerAngles = transform.localRotation.eulerAngles;
+                        // 補正する回転値を取得
+                        Vector3 q = currentWaypoint.adjustrotate;
+                        // 回転を補正
+                        transform.localRotation = Quaternion.Euler(new Vector3(localEulerAngles.x + q.x, localEulerAngles.y + q.y, localEulerAngles.z + q.z));
+                    }
                     // ターゲット方向へ移動
                     transform.position = Vector3.MoveTowards(transform.position, targetPosition, moveSpeed * deltatime);
                     waitCount -= deltatime;

@@ -32,6 +32,7 @@ namespace PELRIZO
         {
             if (effectManager == null) { effectManager = GetComponent<EffectManager>(); }
             if (ikactiver == null) { ikactiver = GetComponent<IKactiver>(); }
+            if (cameraControll == null) { cameraControll = GetComponent<CameraControll>(); }
         }
 
         public void SpawnandStockEfect(string effectName, int stockid)

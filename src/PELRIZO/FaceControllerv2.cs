@@ -205,6 +205,7 @@ namespace PELRIZO
             else
             {
                 DefaultFacePreset = FaceExpPreset[DefaultFaceNum];
+                FaceShifter(DefaultFaceNum);
             }
             FaceExpSetUp();
         }
@@ -217,6 +218,11 @@ namespace PELRIZO
             }
             for (int i = 0; i < FaceExpPreset.Length; i++)
             {
+                // Presets set in the inspector have no database to size their hidden ShapeID.
+                if (dataBaseFaceExp == null)
+                {
+                    FaceExpPreset[i].ShapeID = new int[FaceExpPreset[i].ShapeName.Length];
+                }
                 for (int ii = 0; ii < FaceExpPreset[i].ShapeName.Length; ii++)
                 {
                     if (FaceExpPreset[i].ShapeName[ii] != null)
@@ -507,10 +513,10 @@ namespace PELRIZO
                     intensity = 1;
                     do
                     { //エフェクト表情と顔エディット表情以外をランダムで再生する
-                        // Random.Range with int arguments excludes the upper bound, so the last
-                        // preset in FaceExpPreset is never picked here. If every preset is
-                        // FaceEdit or Effect, this loop never ends.
-                        exp = FaceExpPreset[Random.Range(0, FaceExpPreset.Length - 1)];
+                        // Random.Range with int arguments excludes the upper bound, so every
+                        // preset can be picked here. If every preset is FaceEdit or Effect, this
+                        // loop never ends.
+                        exp = FaceExpPreset[Random.Range(0, FaceExpPreset.Length)];
                     } while (exp.FaceEdit || exp.Effect);
                 }
                 for (int i = 0; i < exp.ShapeID.Length; i++)
@@ -541,14 +547,14 @@ namespace PELRIZO
         /// </summary>
         public void FaceEmoteEffect(int a)
         {
-            // Passing -1 clears the effect by setting its shapes to 0, not to the snapshot
-            // weights, and then removes the mask.
+            // Passing -1 clears the effect by setting its shapes back to the snapshot weights, and
+            // then removes the mask.
             if (NowEffectID == -1 && a == -1) { return; }
             if (a == -1)
             {//強制解除なら
                 for (int i = 0; i < FaceExpPreset[NowEffectID].ShapeID.Length; i++)
                 {
-                    FaceRenderer.SetBlendShapeWeight(FaceExpPreset[NowEffectID].ShapeID[i], 0);
+                    FaceRenderer.SetBlendShapeWeight(FaceExpPreset[NowEffectID].ShapeID[i], FaceFeatShapeWeight[FaceExpPreset[NowEffectID].ShapeID[i]]);
                 }
                 NowEffectID = -1;
                 MaskShapeID = new int[0];

@@ -83,10 +83,10 @@ namespace PELRIZO
                 // AimID equals the array index, which is what lets SetAimWeight index by ID
                 // directly.
                 subAimConstraints[i].AimID = i;
-                // Every constraint starts disabled with weight 0 and aims at the shared adjust
-                // point, whatever the inspector held.
+                // Every constraint starts disabled with weight 0, and one left without a target
+                // aims at the shared adjust point.
                 subAimConstraints[i].enableAim = false;
-                subAimConstraints[i].target = GetTargetAdjustPointTransform();
+                if (subAimConstraints[i].target == null) { subAimConstraints[i].target = GetTargetAdjustPointTransform(); }
                 subAimConstraints[i].weight = 0.0f;
             }
         }

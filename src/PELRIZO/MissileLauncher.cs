@@ -37,6 +37,7 @@ namespace PELRIZO
         private void Awake()
         {
             if (ikactiver == null) { ikactiver = GetComponent<IKactiver>(); }
+            if (cameraControll == null) { cameraControll = GetComponent<CameraControll>(); }
         }
 
         public void FixedUpdate()

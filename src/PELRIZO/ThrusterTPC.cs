@@ -1130,11 +1130,12 @@ namespace PELRIZO
                             pushCount = wazaArtsData[NowMotionNum].pushers[NowPushID].PushTime;
                             DurationCount = wazaArtsData[NowMotionNum].pushers[NowPushID].Duration;
                             PushSequence = 0;
-                            // The velocity scaled by the next pusher's multiple is computed but
-                            // not written back to the Rigidbody.
+                            // The velocity is scaled by the next pusher's multiple before its push,
+                            // as StartPose does for the first pusher.
                             Vector3 vector = rb.velocity;
                             vector = vector * wazaArtsData[NowMotionNum].pushers[NowPushID].multiple;
                             PushAim = wazaArtsData[NowMotionNum].AimOwn;
+                            rb.velocity = vector;
                         }
                         else
                         {
@@ -1192,6 +1193,7 @@ namespace PELRIZO
             }
 
             NowSpeed = Mathf.Clamp(Inputxy.magnitude, 0, 1);
+            Padmag = NowSpeed;
 
             Vector3 _MoveVector;
             _MoveVector = transform.right * NowDirection.x + transform.forward * NowDirection.z;
@@ -1637,6 +1639,7 @@ namespace PELRIZO
                     if (jumpseqcount > jumpseqTimer[0])
                     {
                         rb.AddForce(Vector3.up * jumpForce, ForceMode.Impulse);
+                        asSEFly.Play();
                         jumpsequence++;
                         jumpseqcount = 0;
                     }
@@ -1676,6 +1679,7 @@ namespace PELRIZO
                     }
                 }
                 effectSpawner.RemoveEffectsbyID(JumpEffectStockID);
+                asSEFly.Stop();
 
             }
 
@@ -1690,6 +1694,7 @@ namespace PELRIZO
                         animator.SetBool(IsJumpParamName, false);
                         jumpsequence = 0;
                         effectSpawner.RemoveEffectsbyID(JumpEffectStockID);
+                        asSEFly.Stop();
                     }
 
 

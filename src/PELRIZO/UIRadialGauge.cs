@@ -31,16 +31,6 @@ namespace PELRIZO
         private void Awake()
         {
             Availabe = false;
-            // Availability is decided before the GetComponent fallback, so the gauge stays
-            // disabled unless both images were assigned.
-            if (healthImage == null || MaskImage == null)
-            {
-                Availabe = false;
-            }
-            else
-            {
-                Availabe = true;
-            }
             if (healthImage == null)
             {
                 healthImage = GetComponent<Image>();
@@ -48,6 +38,16 @@ namespace PELRIZO
             if (MaskImage == null)
             {
                 MaskImage = GetComponent<Image>();
+            }
+            // Availability is decided after the GetComponent fallback, so a gauge with an Image of
+            // its own works even when the image fields are left blank.
+            if (healthImage == null || MaskImage == null)
+            {
+                Availabe = false;
+            }
+            else
+            {
+                Availabe = true;
             }
         }
 
