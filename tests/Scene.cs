@@ -28,4 +28,8 @@ static class Scene
     public static T Get<T>(string name) => Find(name).GetComponent<T>();
     public static int Count(string name) => Host.Objects.Count(g => g.name == name);
     public static Vector3 Position(string name) => Find(name).transform.position;
+    public static UnityEngine.UI.Image Mask(string gauge) => Find(gauge).transform.GetChild(1).GetComponent<UnityEngine.UI.Image>();
+
+    public static T Read<T>(object target, string field) =>
+        (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
 }
