@@ -146,7 +146,7 @@ public static class DemoScene
         GameObject smoke = Prefab("Smoke");
         Add<SelfDestruct>(smoke, "selfdestruct_in", 1f);
         GameObject missile = Projectile("Missile", spark, smoke);
-        Add<SampleHoming>(missile, "speed", 15f, "starttime", 0.2f, "maxLifetime", 5f);
+        Add<SampleHoming>(missile, "speed", 15f, "starttime", 0.2f, "maxLifetime", 5f, "hitDistance", 0.3f);
         GameObject shot = Projectile("Shot", spark, smoke);
         Add<SampleProjectile>(shot, "speed", 30f, "TargetCam", true, "maxDistance", 40f, "maxLifetime", 3f);
         GameObject dust = Prefab("Dust");
