@@ -70,6 +70,10 @@ public static class Program
         {
             Console.WriteLine("error: " + e.Message);
         }
+        catch (TargetInvocationException e)
+        {
+            Console.WriteLine("Error: " + e.InnerException);
+        }
     }
 
     static void Pointer(string kind, GameObject target, PointerEventData data)

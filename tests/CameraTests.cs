@@ -137,9 +137,9 @@ public class CameraTests
     public void AnAimConstraintKeepsTheTargetSetInTheInspector()
     {
         Scene.Build();
-        Scene.Get<IKactiver>("Player").subAimConstraints[0].target = Scene.Find("Target").transform;
+        Scene.Get<IKactiver>("Player").subAimConstraints[0].target = Scene.Find("Wall").transform;
         Scene.Run("step", "key Keypad2", "step 60", "key Keypad2", "step 5");
         Transform arm = Scene.Find("RightArm").transform;
-        Assert.True(Vector3.Dot(arm.forward, (Scene.Position("Target") - arm.position).normalized) > 0.99f);
+        Assert.True(Vector3.Dot(arm.forward, (Scene.Position("Wall") - arm.position).normalized) > 0.99f);
     }
 }
