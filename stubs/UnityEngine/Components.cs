@@ -35,7 +35,6 @@ namespace UnityEngine
                 }
                 return (Material[])shared.Clone();
             }
-            set { shared = (Material[])value.Clone(); }
         }
 
         public Material material
@@ -48,8 +47,6 @@ namespace UnityEngine
             }
         }
     }
-
-    public class MeshRenderer : Renderer { }
 
     public class SkinnedMeshRenderer : Renderer
     {
@@ -110,7 +107,6 @@ namespace UnityEngine
         public float GetLayerWeight(int layerIndex) => layerWeights[layerIndex];
         public void SetLayerWeight(int layerIndex, float weight) { if (layerIndex >= 0 && layerIndex < layers.Length) { layerWeights[layerIndex] = Mathf.Clamp(weight, 0, 1); } }
         public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) ? (float)v : 0;
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
         public void CrossFadeInFixedTime(int stateHashName, float fixedTransitionDuration) { state = stateHashName; }
