@@ -8,7 +8,6 @@ using The_Amazing_Impact_VFX;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 /// <summary>
 /// The demo scene, built in code the way Unity's scene loader would hold it: every script of src/, wired as its
@@ -85,7 +84,7 @@ public static class DemoScene
 
     static RectTransform Rect(GameObject g) => (RectTransform)g.transform;
 
-    static T Button<T>(string name, Transform parent, Vector3 localPosition) where T : Component =>
+    static T Control<T>(string name, Transform parent, Vector3 localPosition) where T : Component =>
         Obj(name, parent, localPosition, typeof(RectTransform), typeof(T)).GetComponent<T>();
 
     static Material[] Materials(params string[] names) => Array.ConvertAll(names, n => new Material(n));
@@ -130,11 +129,11 @@ public static class DemoScene
         Image targetLock = Ui("TargetLock", reticle.transform, Vector3.zero, new Vector2(64, 64));
         UIRadialGauge thrusterGauge = Gauge("ThrusterGauge", ui, new Vector3(-540, 260, 0));
         UIRadialGauge wazaGauge = Gauge("WazaGauge", ui, new Vector3(-420, 260, 0));
-        Toggle rootMotionToggle = Button<Toggle>("RootMotionToggle", ui, new Vector3(500, 300, 0));
-        Button hatButton = Button<Button>("HatButton", ui, new Vector3(500, 250, 0));
-        Button glassesButton = Button<Button>("GlassesButton", ui, new Vector3(500, 200, 0));
-        Button panelAButton = Button<Button>("PanelAButton", ui, new Vector3(500, 150, 0));
-        Button panelBButton = Button<Button>("PanelBButton", ui, new Vector3(500, 100, 0));
+        Toggle rootMotionToggle = Control<Toggle>("RootMotionToggle", ui, new Vector3(500, 300, 0));
+        Button hatButton = Control<Button>("HatButton", ui, new Vector3(500, 250, 0));
+        Button glassesButton = Control<Button>("GlassesButton", ui, new Vector3(500, 200, 0));
+        Button panelAButton = Control<Button>("PanelAButton", ui, new Vector3(500, 150, 0));
+        Button panelBButton = Control<Button>("PanelBButton", ui, new Vector3(500, 100, 0));
         GameObject panelA = Ui("PanelA", ui, new Vector3(300, 0, 0), new Vector2(200, 300)).gameObject;
         GameObject panelB = Ui("PanelB", ui, new Vector3(300, 0, 0), new Vector2(200, 300)).gameObject;
         panelA.SetActive(false);
