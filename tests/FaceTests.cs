@@ -11,6 +11,14 @@ public class FaceTests
         return face.GetBlendShapeWeight(face.sharedMesh.GetBlendShapeIndex(shape));
     }
 
+    // The highest weight a shape reaches over that many frames.
+    static float MostWeight(string shape, int frames)
+    {
+        float most = 0;
+        for (int i = 0; i < frames; i++) { Scene.Run("step"); most = System.Math.Max(most, Weight(shape)); }
+        return most;
+    }
+
     [Fact]
     public void TheNamedDefaultFaceShowsAndTimedExpressionsReturnToIt()
     {
@@ -50,9 +58,7 @@ public class FaceTests
         Scene.Run("step", "call Player FaceEmote30sec 8", "step", "call Player FaceEmote3sec 4", "step");
         Assert.Equal(100f, Weight("mouth_o"));
         Assert.Equal(20f, Weight("smile"));
-        float blinked = 0;
-        for (int i = 0; i < 300; i++) { Scene.Run("step"); blinked = System.Math.Max(blinked, Weight("eye_close")); }
-        Assert.Equal(0f, blinked);
+        Assert.Equal(0f, MostWeight("eye_close", 300));
         Scene.Run("call Player FaceEmote3min 4", "step");
         Assert.Equal(100f, Weight("smile"));
         Scene.Run("call Player FaceEmote30min 5", "step");
@@ -70,9 +76,7 @@ public class FaceTests
         Scene.Run("step 180");
         Assert.Equal(80f, Weight("eye_close"));
         Scene.Run("step 30", "call Player ProhibitBlink true");
-        float blinked = 0;
-        for (int i = 0; i < 300; i++) { Scene.Run("step"); blinked = System.Math.Max(blinked, Weight("eye_close")); }
-        Assert.Equal(0f, blinked);
+        Assert.Equal(0f, MostWeight("eye_close", 300));
     }
 
     [Fact]
@@ -80,9 +84,7 @@ public class FaceTests
     {
         Scene.Build();
         DemoScene.Set(Scene.Get<FaceControllerv2>("Player"), "ExpressionTestmode", true, "DuringBlinkTimer", 0.01f, "BlinkTimer", 0.03f);
-        float surprised = 0;
-        for (int i = 0; i < 200; i++) { Scene.Run("step"); surprised = System.Math.Max(surprised, Weight("brow_up")); }
-        Assert.Equal(80f, surprised);
+        Assert.Equal(80f, MostWeight("brow_up", 200));
     }
 
     [Fact]

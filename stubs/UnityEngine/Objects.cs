@@ -63,7 +63,7 @@ namespace UnityEngine
             return (T)(Object)root;
         }
 
-        static IEnumerable<FieldInfo> Fields(Type type)
+        internal static IEnumerable<FieldInfo> Fields(Type type)
         {
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
             {
@@ -285,25 +285,22 @@ namespace UnityEngine
         internal static void Fill(object target, int depth = 0)
         {
             if (depth > 7) { return; }
-            for (Type t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+            foreach (FieldInfo f in Object.Fields(target.GetType()).Where(IsSerialized))
             {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(IsSerialized))
+                Type type = f.FieldType;
+                object value = f.GetValue(target);
+                if (value == null)
                 {
-                    Type type = f.FieldType;
-                    object value = f.GetValue(target);
-                    if (value == null)
-                    {
-                        if (type.IsArray) { value = Array.CreateInstance(type.GetElementType(), 0); }
-                        else if (type == typeof(string)) { value = ""; }
-                        else if ((type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) || IsSerializableClass(type)) { value = Activator.CreateInstance(type, true); }
-                        f.SetValue(target, value);
-                    }
-                    if (value is IEnumerable items && !(value is string))
-                    {
-                        foreach (object item in items) { if (item != null && IsSerializableClass(item.GetType())) { Fill(item, depth + 1); } }
-                    }
-                    else if (value != null && IsSerializableClass(value.GetType())) { Fill(value, depth + 1); }
+                    if (type.IsArray) { value = Array.CreateInstance(type.GetElementType(), 0); }
+                    else if (type == typeof(string)) { value = ""; }
+                    else if ((type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) || IsSerializableClass(type)) { value = Activator.CreateInstance(type, true); }
+                    f.SetValue(target, value);
                 }
+                if (value is IEnumerable items && !(value is string))
+                {
+                    foreach (object item in items) { if (item != null && IsSerializableClass(item.GetType())) { Fill(item, depth + 1); } }
+                }
+                else if (value != null && IsSerializableClass(value.GetType())) { Fill(value, depth + 1); }
             }
         }
     }
