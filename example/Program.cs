@@ -38,7 +38,7 @@ public static class Program
             switch (w[0])
             {
                 case "step":
-                    for (int i = w.Length > 1 ? int.Parse(w[1]) : 1; i > 0 && !Host.quitRequested; i--) { Host.Step(); }
+                    for (int i = w.Length > 1 ? int.Parse(w[1]) : 1; i > 0 && !Host.quitRequested; i--) { Host.Step(w.Length > 2 ? Number(w[2]) : Time.fixedDeltaTime); }
                     break;
                 case "key":
                     Host.PressKey(Enum.Parse<KeyCode>(w[1]));

@@ -60,6 +60,12 @@ public class CameraTests
         Assert.True(Vector3.Dot(Pivot.forward, toTarget) > 0.999f);
         Assert.Contains("release", Scene.Run("call Player ToggleLockOn"));
         Assert.False(Scene.Find("TargetLock").activeSelf);
+        // A locked target that is destroyed drops the lock and its icon.
+        Scene.Run("step 20", "call Player ToggleLockOn", "step");
+        Assert.True(Scene.Find("TargetLock").activeSelf);
+        Object.Destroy(Scene.Find("Target"));
+        Scene.Run("step 2");
+        Assert.False(Scene.Find("TargetLock").activeSelf);
     }
 
     [Fact]

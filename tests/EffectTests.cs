@@ -13,6 +13,8 @@ public class EffectTests
         homing.offsetposition = new Vector3(0, 1, 0);
         homing.adjustrotate = new Vector3(0, 90, 0);
         homing.scale = 2;
+        // An effect name that matches no effect is skipped.
+        Scene.Get<EffectManager>("Player").effectpresets[3].effectNames = new[] { "Shot", "Nothing", "Homing" };
         Scene.Run("step", "call Player SpawnEffect Barrage");
         GameObject shot = Scene.Find("Shot(Clone)"), missile = Scene.Find("Missile(Clone)");
         Assert.Null(shot.transform.parent);

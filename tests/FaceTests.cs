@@ -11,6 +11,14 @@ public class FaceTests
         return face.GetBlendShapeWeight(face.sharedMesh.GetBlendShapeIndex(shape));
     }
 
+    // Adds to a preset of the database a shape that the mesh lacks, which is skipped.
+    static void MissingShape(int preset)
+    {
+        DatabaseFaceExp.FaceShapeSet set = ((DatabaseFaceExp)DemoScene.Assets["FaceDatabase"]).FaceExpPreset[preset];
+        set.ShapeName = set.ShapeName.Append("nothing").ToArray();
+        set.ShapeValue = set.ShapeValue.Append(50f).ToArray();
+    }
+
     // The highest weight a shape reaches over that many frames.
     static float MostWeight(string shape, int frames)
     {
@@ -39,7 +47,10 @@ public class FaceTests
         Scene.Build();
         Scene.Run("step", "call Player FaceEmote15sec 4", "step 200");
         Assert.Equal(100f, Weight("smile"));
-        Scene.Run("step 560");
+        // A blink in between puts the emotion back when it ends.
+        Assert.Equal(80f, MostWeight("eye_close", 50));
+        Assert.Equal(100f, Weight("smile"));
+        Scene.Run("step 510");
         Assert.Equal(20f, Weight("smile"));
         Scene.Run("call Player FaceEmoteName3sec Surprise", "step");
         Assert.Equal(100f, Weight("mouth_o"));
@@ -91,6 +102,7 @@ public class FaceTests
     public void AnEffectExpressionStaysThroughOthersAndClearingItRestoresTheFace()
     {
         Scene.Build();
+        MissingShape(6);
         Scene.Run("step", "call Player FaceEmoteEffect 6", "step");
         Assert.Equal(100f, Weight("cheek"));
         Assert.Equal("6", Scene.Run("call Player CheckNowEffect").Trim());
@@ -98,7 +110,7 @@ public class FaceTests
         Assert.Equal(100f, Weight("cheek"));
         Assert.Equal(60f, Weight("smile"));
         Assert.Equal(0f, Weight("mouth_a"));
-        Scene.Run("call Player FaceEmoteEffect -1", "step");
+        Assert.DoesNotContain("Exception", Scene.Run("call Player FaceEmoteEffect 6", "call Player FaceEmote3sec 6", "call Player FaceEmoteEffect -1", "step"));
         Assert.Equal(0f, Weight("cheek"));
         Assert.Equal(20f, Weight("smile"));
         Assert.Equal("-1", Scene.Run("call Player CheckNowEffect").Trim());
@@ -108,6 +120,8 @@ public class FaceTests
     public void TalkingAlternatesLipPresetsAndNotWhileSpeakingIsForbidden()
     {
         Scene.Build();
+        MissingShape(2);
+        MissingShape(3);
         Scene.Run("step", "call Player SetDemiTalkSpeed 0.1", "call Player SetDemiTalk true");
         int opened = 0, closed = 0;
         for (int i = 0; i < 30; i++)
@@ -119,6 +133,10 @@ public class FaceTests
         Scene.Run("call Player SetDemiTalk false", "step");
         Assert.Equal(0f, Weight("mouth_a") + Weight("mouth_i"));
         Scene.Run("call Player FaceEmote15sec 5", "call Player SetDemiTalk true", "step 30");
+        Assert.Equal(0f, Weight("mouth_a") + Weight("mouth_i"));
+        Scene.Run("call Player FaceEmote3sec 0", "step 7");
+        Assert.Equal(100f, Weight("mouth_a") + Weight("mouth_i"));
+        Assert.DoesNotContain("Exception", Scene.Run("call Player SetDemiTalk false", "step"));
         Assert.Equal(0f, Weight("mouth_a") + Weight("mouth_i"));
     }
 
@@ -176,5 +194,7 @@ public class FaceTests
         Assert.Equal("通常, Neutral", Scene.Run("call FaceDatabase GetFaceName_language 0").Trim());
         Assert.Equal("smile, mouth_a", Scene.Run("call FaceDatabase GetShapeNames 4").Trim());
         Assert.Equal("100, 40", Scene.Run("call FaceDatabase GetShapeValues 4").Trim());
+        ((DatabaseFaceExp)DemoScene.Assets["FaceDatabase"]).FaceExpPreset[4].FacialExpName_language = new string[0];
+        Assert.Equal("Joy", Scene.Run("call FaceDatabase GetFaceName 4 1").Trim());
     }
 }

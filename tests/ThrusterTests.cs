@@ -56,6 +56,11 @@ public class ThrusterTests
         Scene.Run("key Q", "step");
         Assert.Equal(1f, Layer("Bipedal"));
         Assert.False(Scene.Find("MoveTrail(Clone)").activeSelf);
+        // A press in a frame of two physics steps counts once, and one in a frame of none at the next step.
+        Scene.Run("key Q", "step 1 0.04");
+        Assert.Equal(1f, Layer("Slide"));
+        Scene.Run("key Q", "step 1 0.01", "step 1 0.01");
+        Assert.Equal(1f, Layer("Bipedal"));
     }
 
     [Fact]

@@ -125,7 +125,10 @@ public class UiTests
     public void ColourPresetsRecolourTheSlotsInstanceAndInitializeRestoresTheStartColour()
     {
         Scene.Build();
-        Scene.Run("step");
+        // An entry left without a renderer is skipped.
+        var changer = Scene.Get<CharaMaterialChangerV2>("Player");
+        changer.ColorChangeMaterialSettings = new[] { changer.ColorChangeMaterialSettings[0], new CharaMaterialChangerV2.ColorChangeMatAssign { PresetColor = new[] { Color.red } } };
+        Assert.DoesNotContain("Exception", Scene.Run("step", "call Player ChangeCurrentMatColor 1 0"));
         Material skin = Scene.Get<Renderer>("Body").sharedMaterials[1];
         Assert.Equal(Color.white, skin.GetColor("_MaskColor"));
         Scene.Run("call Player ToggleUpMatColorPreset 0");

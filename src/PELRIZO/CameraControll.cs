@@ -239,7 +239,8 @@ namespace PELRIZO
             //ロックオン表示制御
             bool IsFind = !isLocked && currentTarget != null;
             // While locked, TrackTarget replaces pad rotation and zoom entirely. If the target
-            // becomes null, the lock drops and normal control resumes on the next frame.
+            // becomes null, the lock drops, its icon is hidden and normal control resumes on the
+            // next frame.
             if (isLocked)
             {
                 DefaultcenterUI.SetActive(false);
@@ -249,7 +250,7 @@ namespace PELRIZO
                 TargetLockUI.SetActive(!IsFind);
 
                 if (currentTarget != null) { TrackTarget(); }
-                else { isLocked = false; }  //対象のパネルを消したとかで対象が見えなくなった
+                else { isLocked = false; TargetLockUI.SetActive(false); }  //対象のパネルを消したとかで対象が見えなくなった
 
             }
             else 

@@ -100,7 +100,7 @@ namespace PELRIZO
         {
             if (ColorChangeMaterialSettings.Length != 0)
             {
-                if (ColorChangeMaterialSettings[targetID].PresetColor.Length != 0)
+                if (ColorChangeMaterialSettings[targetID].PresetColor.Length != 0 && ColorChangeMaterialSettings[targetID].renderer != null)
                 {
                     ID = Mathf.Clamp(ID, 0, ColorChangeMaterialSettings[targetID].PresetColor.Length - 1);
                     ColorChangeMaterialSettings[targetID].NowColorID = ID;
@@ -120,9 +120,8 @@ namespace PELRIZO
                 // Snapshots the inspector colour as the one InitializeMaterialColor restores
                 // later.
                 ColorChangeMaterialSettings[i].OriginColorID = ColorChangeMaterialSettings[i].NowColorID;
-                // Unlike the other loops, this one has no null check, so every colour entry needs
-                // a renderer.
-                ColorChangeMaterialSettings[i].renderMaterials = ColorChangeMaterialSettings[i].renderer.materials;
+                // An entry left without a renderer is skipped, as in the other loops.
+                if (ColorChangeMaterialSettings[i].renderer != null) { ColorChangeMaterialSettings[i].renderMaterials = ColorChangeMaterialSettings[i].renderer.materials; }
             }
 
             if (OnStart)

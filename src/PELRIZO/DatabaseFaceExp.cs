@@ -44,7 +44,8 @@ namespace PELRIZO
             // Out-of-range IDs fall back to the first or last preset instead of throwing.
             int E = Mathf.Clamp(ID, 0, FaceExpPreset.Length - 1);
             // Missing languages fall back to the last name given. For example, id 5 with 2 names
-            // returns index 1.
+            // returns index 1. With no names given, FacialExpName is returned.
+            if (FaceExpPreset[E].FacialExpName_language.Length == 0) { return FaceExpPreset[E].FacialExpName; }
             int L = Mathf.Clamp(Languageid, 0, FaceExpPreset[E].FacialExpName_language.Length-1);
             return FaceExpPreset[E].FacialExpName_language[L];
         }

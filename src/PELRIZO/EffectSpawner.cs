@@ -58,10 +58,11 @@ namespace PELRIZO
         public void SpawnEffectID(int ID, int StockID)
         {
             // The preset index isn't range-checked here; a -1 effect id from an unmatched name
-            // would throw.
+            // is skipped.
             for (int i = 0; i < effectManager.effectpresets[ID].effectsID.Length; i++)
             {
                 int num = effectManager.effectpresets[ID].effectsID[i];
+                if (num == -1) { continue; }
                 GameObject prefab = effectManager.effects[num].effectPrefab;
                 if (prefab != null)
                 {

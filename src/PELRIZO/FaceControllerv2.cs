@@ -20,6 +20,7 @@ namespace PELRIZO
         float[] FaceFeatShapeWeight;
         float dt;
         float FaceChangeCounter;//表情に一時的に切り替わる時間のカウンタ
+        int NowExpID;//The preset of the timed emotion that FaceChangeCounter counts down
         
         [System.Serializable]
         public class FaceShapeSet
@@ -449,7 +450,7 @@ namespace PELRIZO
                 {
                     // Before a new effect takes over, the old effect's shapes go back to the
                     // weights captured at setup, so no stale effect shape stays on the face.
-                    FaceRenderer.SetBlendShapeWeight(FaceExpPreset[NowEffectID].ShapeID[i], FaceFeatShapeWeight[FaceExpPreset[NowEffectID].ShapeID[i]]);
+                    if (FaceExpPreset[NowEffectID].ShapeID[i] >= 0) { FaceRenderer.SetBlendShapeWeight(FaceExpPreset[NowEffectID].ShapeID[i], FaceFeatShapeWeight[FaceExpPreset[NowEffectID].ShapeID[i]]); }
                 }
             }
             if (exp.Effect)
@@ -488,6 +489,7 @@ namespace PELRIZO
                 return;
             }
             FaceShifter(a);
+            NowExpID = a;
             FaceChangeCounter = During;
         }
 
@@ -529,13 +531,14 @@ namespace PELRIZO
                 Blinking = true;
             }
             // Once a blink has been applied, the face is held for BlinkTimer seconds and then
-            // reset, with the mask still respected.
+            // reset, with the mask still respected, and a timed emotion still running is put back.
             if (Blinking) { BlinkCount += dt; }
             if (BlinkCount > BlinkTimer)
             {
                 BlinkCount = 0;
                 Blinking = false;
                 FaceResetToExp();
+                if (FaceChangeCounter > 0) { FaceShifter(NowExpID); }
             }
         }
 
@@ -554,7 +557,7 @@ namespace PELRIZO
             {//強制解除なら
                 for (int i = 0; i < FaceExpPreset[NowEffectID].ShapeID.Length; i++)
                 {
-                    FaceRenderer.SetBlendShapeWeight(FaceExpPreset[NowEffectID].ShapeID[i], FaceFeatShapeWeight[FaceExpPreset[NowEffectID].ShapeID[i]]);
+                    if (FaceExpPreset[NowEffectID].ShapeID[i] >= 0) { FaceRenderer.SetBlendShapeWeight(FaceExpPreset[NowEffectID].ShapeID[i], FaceFeatShapeWeight[FaceExpPreset[NowEffectID].ShapeID[i]]); }
                 }
                 NowEffectID = -1;
                 MaskShapeID = new int[0];
@@ -568,7 +571,7 @@ namespace PELRIZO
             {
                 for (int i = 0; i < FaceExpPreset[NowEffectID].ShapeID.Length; i++)
                 {
-                    FaceRenderer.SetBlendShapeWeight(FaceExpPreset[NowEffectID].ShapeID[i], FaceFeatShapeWeight[FaceExpPreset[NowEffectID].ShapeID[i]]);
+                    if (FaceExpPreset[NowEffectID].ShapeID[i] >= 0) { FaceRenderer.SetBlendShapeWeight(FaceExpPreset[NowEffectID].ShapeID[i], FaceFeatShapeWeight[FaceExpPreset[NowEffectID].ShapeID[i]]); }
                 }
             }
             if (exp.Effect)
@@ -724,7 +727,7 @@ namespace PELRIZO
                     {
                         // Before the next shape, the previous lip preset's shapes are set back to
                         // the snapshot weights.
-                        FaceRenderer.SetBlendShapeWeight(exp.ShapeID[i], FaceFeatShapeWeight[exp.ShapeID[i]]);
+                        if (exp.ShapeID[i] >= 0) { FaceRenderer.SetBlendShapeWeight(exp.ShapeID[i], FaceFeatShapeWeight[exp.ShapeID[i]]); }
                     }
                 }
                 ToggleLip = !ToggleLip;
@@ -753,7 +756,7 @@ namespace PELRIZO
                     FaceShapeSet exp = FaceExpPreset[LipID[NowLipID]];
                     for (int i = 0; i < exp.ShapeID.Length; i++)
                     {
-                        FaceRenderer.SetBlendShapeWeight(exp.ShapeID[i], FaceFeatShapeWeight[exp.ShapeID[i]]);
+                        if (exp.ShapeID[i] >= 0) { FaceRenderer.SetBlendShapeWeight(exp.ShapeID[i], FaceFeatShapeWeight[exp.ShapeID[i]]); }
                     }
                 }
                 NowLipID = -1;
@@ -844,8 +847,8 @@ namespace PELRIZO
         }
 
         /// <summary>
-        /// Ending a sequence also clears NowEffectID, so an effect that a step set is dropped,
-        /// though its masked shapes stay at their current weights.
+        /// Ending a sequence also clears NowEffectID and the mask, so an effect that was active
+        /// or that a step set is dropped and its shapes return to the snapshot.
         /// </summary>
         public void StopExp()
         {
@@ -853,6 +856,7 @@ namespace PELRIZO
             nowRapidExpID = -1;
             nowRapidExpCount = 0;
             NowEffectID = -1;
+            MaskShapeID = new int[0];
             FaceResetToExp();
             ResetParams();
         }

@@ -449,6 +449,11 @@ namespace PELRIZO
         [Tooltip("ドローン制御用.実行=keypad8")]
         private DroneManager droneManager;
         private KeyCode[] actionkey = new KeyCode[] { KeyCode.Keypad1, KeyCode.Keypad2, KeyCode.Keypad3, KeyCode.Keypad4, KeyCode.Keypad5, KeyCode.Keypad6, KeyCode.Keypad7, KeyCode.Keypad8 };
+        // Key presses last one frame, which may run no physics step or several, so they are kept
+        // here once a frame, by the first FixedUpdate or else by Update, until a FixedUpdate reads
+        // them.
+        private System.Collections.Generic.List<KeyCode> pressedKeys = new System.Collections.Generic.List<KeyCode>();
+        private int keyFrame = -1;
 
         #endregion
 
@@ -574,6 +579,30 @@ namespace PELRIZO
                 CoolDownThruster.SetGaugeValue(ThrustCooldownTimer);
             }
         }
+        private void Update()
+        {
+            if (Pause)
+            {
+                return;
+            }
+            KeepKeys();
+        }
+        private void KeepKeys()
+        {
+            if (keyFrame == Time.frameCount)
+            {
+                return;
+            }
+            keyFrame = Time.frameCount;
+            foreach (KeyCode key in new KeyCode[] { KeyCode.Q, KeyCode.Space, KeyCode.LeftControl })
+            {
+                if (Input.GetKeyDown(key)) { pressedKeys.Add(key); }
+            }
+            foreach (KeyCode key in actionkey)
+            {
+                if (Input.GetKeyDown(key)) { pressedKeys.Add(key); }
+            }
+        }
         private void FixedUpdate()
         {
             if (Pause)
@@ -613,7 +642,8 @@ namespace PELRIZO
                 // from a move carry further.
                 rb.drag = this.drag * 0.4f;
             }
-            if (Input.GetKeyDown(KeyCode.Q))
+            KeepKeys();
+            if (pressedKeys.Contains(KeyCode.Q))
             {
                 ToggleWalkSlide();
             }
@@ -626,22 +656,23 @@ namespace PELRIZO
             {
                 xy = simpleVPad.GetPadxy();
             }
-            bool jumpbt = Input.GetKeyDown(KeyCode.Space);
-            bool thrustbt = Input.GetKeyDown(KeyCode.LeftControl);
+            bool jumpbt = pressedKeys.Contains(KeyCode.Space);
+            bool thrustbt = pressedKeys.Contains(KeyCode.LeftControl);
 
             // Keys 1–7 trigger moves 0–6. Key 8 is handled separately for the drones.
             for (int i = 0; i < 7; i++)
             {
-                if (Input.GetKeyDown(actionkey[i]))
+                if (pressedKeys.Contains(actionkey[i]))
                 {
                     SetPose(i);
 
                 }
             }
-            if (Input.GetKeyDown(actionkey[7]) && droneManager != null)
+            if (pressedKeys.Contains(actionkey[7]) && droneManager != null)
             {
                 droneManager.ExeDrones();
             }
+            pressedKeys.Clear();
 
 
             // This happens before the boost check. Input is zeroed while control is locked, but an

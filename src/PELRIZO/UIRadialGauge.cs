@@ -64,7 +64,7 @@ namespace PELRIZO
             // away from zero.
             if (maxval <= 0) { return; }
             MaxValue = maxval;
-            ApplyGauge();
+            SetGaugeValue(Value);
         }
 
         public void SetGaugeValue(float value)

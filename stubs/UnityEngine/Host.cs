@@ -19,6 +19,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         internal static bool loaded;
+        static float fixedTime;
 
         /// <summary>True once Application.Quit has been called.</summary>
         public static bool quitRequested { get; internal set; }
@@ -30,8 +31,8 @@ namespace UnityEngine
         public static void Clear()
         {
             objects.Clear(); assets.Clear(); pending.Clear(); destroys.Clear(); keys.Clear(); axes.Clear();
-            loaded = quitRequested = false;
-            Time.time = 0; Time.timeScale = 1; Time.deltaTime = Time.fixedDeltaTime;
+            loaded = quitRequested = false; fixedTime = 0;
+            Time.time = 0; Time.frameCount = 0; Time.timeScale = 1; Time.deltaTime = Time.fixedDeltaTime;
             Screen.width = 1280; Screen.height = 720;
             Physics.touching.Clear();
             Camera.onPreCull = null;
@@ -55,8 +56,8 @@ namespace UnityEngine
 
         internal static void Register(GameObject g) => objects.Add(g);
 
-        /// <summary>Runs one frame of Time.fixedDeltaTime.</summary>
-        public static void Step()
+        /// <summary>Runs one frame of frameTime seconds, with a physics step for each Time.fixedDeltaTime that has come due.</summary>
+        public static void Step(float frameTime = 0.02f)
         {
             if (!loaded)
             {
@@ -65,19 +66,22 @@ namespace UnityEngine
                 for (int i = 0; i < pending.Count; i++) { if (pending[i].gameObject.activeInHierarchy) { Wake(pending[i]); } }
                 pending.Clear();
             }
-            Time.unscaledDeltaTime = Time.fixedDeltaTime;
-            Time.deltaTime = Time.fixedDeltaTime * Time.timeScale;
+            Time.unscaledDeltaTime = frameTime;
+            Time.deltaTime = frameTime * Time.timeScale;
             Time.time += Time.deltaTime;
+            Time.frameCount++;
             foreach (MonoBehaviour b in Live().Where(b => !b.started))
             {
                 b.started = true;
                 Send(b, "Start");
             }
-            if (Time.timeScale > 0)
+            for (fixedTime += Time.timeScale > 0 ? frameTime : 0; fixedTime >= Time.fixedDeltaTime; fixedTime -= Time.fixedDeltaTime)
             {
+                Time.deltaTime = Time.fixedDeltaTime * Time.timeScale;
                 SendAll("FixedUpdate");
                 Physics.Simulate(Time.fixedDeltaTime);
             }
+            Time.deltaTime = frameTime * Time.timeScale;
             SendAll("Update");
             foreach (MonoBehaviour b in Live().Where(b => b.GetComponent<Animator>() != null)) { Send(b, "OnAnimatorIK", 0); }
             SendAll("LateUpdate");
@@ -169,6 +173,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; internal set; }
+        public static int frameCount { get; internal set; }
         public static float deltaTime { get; internal set; } = 0.02f;
         public static float unscaledDeltaTime { get; internal set; } = 0.02f;
         public static float fixedDeltaTime => 0.02f;
