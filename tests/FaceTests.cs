@@ -11,10 +11,12 @@ public class FaceTests
         return face.GetBlendShapeWeight(face.sharedMesh.GetBlendShapeIndex(shape));
     }
 
+    static DatabaseFaceExp Database => (DatabaseFaceExp)DemoScene.Assets["FaceDatabase"];
+
     // Adds to a preset of the database a shape that the mesh lacks, which is skipped.
     static void MissingShape(int preset)
     {
-        DatabaseFaceExp.FaceShapeSet set = ((DatabaseFaceExp)DemoScene.Assets["FaceDatabase"]).FaceExpPreset[preset];
+        DatabaseFaceExp.FaceShapeSet set = Database.FaceExpPreset[preset];
         set.ShapeName = set.ShapeName.Append("nothing").ToArray();
         set.ShapeValue = set.ShapeValue.Append(50f).ToArray();
     }
@@ -172,8 +174,7 @@ public class FaceTests
     public void PresetsSetInTheInspectorWorkWithoutADatabase()
     {
         Scene.Build();
-        var database = (DatabaseFaceExp)DemoScene.Assets["FaceDatabase"];
-        var presets = database.FaceExpPreset.Select(p => new FaceControllerv2.FaceShapeSet
+        var presets = Database.FaceExpPreset.Select(p => new FaceControllerv2.FaceShapeSet
         {
             FacialExpName = p.FacialExpName, ShapeName = p.ShapeName, ShapeValue = p.ShapeValue, CanBlink = p.CanBlink, CanSpeak = p.CanSpeak,
             Effect = p.Effect, FaceEdit = p.FaceEdit, Blinkintensity = p.Blinkintensity,
@@ -194,7 +195,7 @@ public class FaceTests
         Assert.Equal("通常, Neutral", Scene.Run("call FaceDatabase GetFaceName_language 0").Trim());
         Assert.Equal("smile, mouth_a", Scene.Run("call FaceDatabase GetShapeNames 4").Trim());
         Assert.Equal("100, 40", Scene.Run("call FaceDatabase GetShapeValues 4").Trim());
-        ((DatabaseFaceExp)DemoScene.Assets["FaceDatabase"]).FaceExpPreset[4].FacialExpName_language = new string[0];
+        Database.FaceExpPreset[4].FacialExpName_language = new string[0];
         Assert.Equal("Joy", Scene.Run("call FaceDatabase GetFaceName 4 1").Trim());
     }
 }

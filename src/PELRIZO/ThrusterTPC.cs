@@ -454,6 +454,7 @@ namespace PELRIZO
         // them.
         private System.Collections.Generic.List<KeyCode> pressedKeys = new System.Collections.Generic.List<KeyCode>();
         private int keyFrame = -1;
+        private static readonly KeyCode[] controlKeys = new KeyCode[] { KeyCode.Q, KeyCode.Space, KeyCode.LeftControl };
 
         #endregion
 
@@ -594,7 +595,7 @@ namespace PELRIZO
                 return;
             }
             keyFrame = Time.frameCount;
-            foreach (KeyCode key in new KeyCode[] { KeyCode.Q, KeyCode.Space, KeyCode.LeftControl })
+            foreach (KeyCode key in controlKeys)
             {
                 if (Input.GetKeyDown(key)) { pressedKeys.Add(key); }
             }
