@@ -14,14 +14,14 @@ namespace PELRIZO
         [Tooltip("")]
         [SerializeField]
         private string Layername = "Bsize";
-        private int LayerHash;
+        private int LayerIndex;
 
         private float slider = 0.4f;
 
         public void Awake()
         {
             // GetLayerIndex returns -1 when no layer has this name; SetLayerWeight then gets -1.
-            LayerHash = animator.GetLayerIndex(Layername);
+            LayerIndex = animator.GetLayerIndex(Layername);
         }
 
 
@@ -31,7 +31,7 @@ namespace PELRIZO
         public void SetLayerWeight(float a)
         {
 
-            animator.SetLayerWeight(LayerHash, a);
+            animator.SetLayerWeight(LayerIndex, a);
 
         }
 
@@ -42,7 +42,7 @@ namespace PELRIZO
         public void SetLayerName(string ln)
         {
             Layername = ln;
-            LayerHash = animator.GetLayerIndex(Layername);
+            LayerIndex = animator.GetLayerIndex(Layername);
         }
 
     }

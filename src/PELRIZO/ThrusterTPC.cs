@@ -111,17 +111,17 @@ namespace PELRIZO
 
         private int RArmBeginHash;
         private int RArmEndHash;
-        private int RArmLayerHash;
+        private int RArmLayerIndex;
         private int LArmBeginHash;
         private int LArmEndHash;
-        private int LArmLayerHash;
+        private int LArmLayerIndex;
 
         private float RArmCount;
         private float LArmCount;
         private int DefaultStateHash;
 
-        private int WalkLayerHash;
-        private int SlideLayerHash;
+        private int WalkLayerIndex;
+        private int SlideLayerIndex;
         [Header("[確認用]歩行")]
         [Tooltip("歩行時の制限、移動速度がwalkspeedになる、土煙がでない、ブーストがでない")]
         private bool IsWalk;
@@ -538,8 +538,8 @@ namespace PELRIZO
             asSEFoot.Stop();
             asSEFly.Stop();
 
-            WalkLayerHash = animator.GetLayerIndex(WalkLayerName);
-            SlideLayerHash = animator.GetLayerIndex(SlideLayerName);
+            WalkLayerIndex = animator.GetLayerIndex(WalkLayerName);
+            SlideLayerIndex = animator.GetLayerIndex(SlideLayerName);
             IsWalk = true;
             WalkSETimer = WalkSEDuring;
             WalkSECounter = WalkSETimer * 0.3f;
@@ -555,8 +555,8 @@ namespace PELRIZO
                 divisionDefaultSpeed = 1f;
             }
 
-            RArmLayerHash = animator.GetLayerIndex(RArmName);
-            LArmLayerHash = animator.GetLayerIndex(LArmName);
+            RArmLayerIndex = animator.GetLayerIndex(RArmName);
+            LArmLayerIndex = animator.GetLayerIndex(LArmName);
 
             RArmBeginHash = Animator.StringToHash(BaseLayerName + "." + RArmBeginName);
             RArmEndHash = Animator.StringToHash(BaseLayerName + "." + RArmEndName);
@@ -730,13 +730,13 @@ namespace PELRIZO
         {
             if (IsWalk)
             {
-                animator.SetLayerWeight(WalkLayerHash, 1);
-                animator.SetLayerWeight(SlideLayerHash, 0);
+                animator.SetLayerWeight(WalkLayerIndex, 1);
+                animator.SetLayerWeight(SlideLayerIndex, 0);
             }
             else
             {
-                animator.SetLayerWeight(WalkLayerHash, 0);
-                animator.SetLayerWeight(SlideLayerHash, 1);
+                animator.SetLayerWeight(WalkLayerIndex, 0);
+                animator.SetLayerWeight(SlideLayerIndex, 1);
             }
 
         }
@@ -746,8 +746,8 @@ namespace PELRIZO
             // switching, or there is no input. Otherwise the current locomotion layers stay on.
             if (!CanControl || RArmTransion || LArmTransion || xy == Vector2.zero)
             {
-                animator.SetLayerWeight(WalkLayerHash, 0);
-                animator.SetLayerWeight(SlideLayerHash, 0);
+                animator.SetLayerWeight(WalkLayerIndex, 0);
+                animator.SetLayerWeight(SlideLayerIndex, 0);
             }
         }
 
@@ -771,7 +771,7 @@ namespace PELRIZO
                 else
                 {
                     //武器を持つモーション
-                    animator.SetLayerWeight(RArmLayerHash, 1);
+                    animator.SetLayerWeight(RArmLayerIndex, 1);
                     RArmActive = true;
                 }
                 animator.CrossFadeInFixedTime(DefaultStateHash, 0.2f);
@@ -793,7 +793,7 @@ namespace PELRIZO
                 else
                 {
                     //武器を持つモーション
-                    animator.SetLayerWeight(LArmLayerHash, 1);
+                    animator.SetLayerWeight(LArmLayerIndex, 1);
                     LArmActive = true;
                 }
                 animator.CrossFadeInFixedTime(DefaultStateHash, 0.2f);
@@ -825,7 +825,7 @@ namespace PELRIZO
             animator.CrossFadeInFixedTime(RArmEndHash, 0.05f);
             // The hand-hold layer is dropped at the start of a sheathe, so the sheathe motion
             // plays without the hold pose over it.
-            animator.SetLayerWeight(RArmLayerHash, 0);
+            animator.SetLayerWeight(RArmLayerIndex, 0);
             WalkSlideOff();
         }
 
@@ -850,7 +850,7 @@ namespace PELRIZO
             LArmTransion = true;
             LArmCount = LarmEndTime;
             animator.CrossFadeInFixedTime(LArmEndHash, 0.05f);
-            animator.SetLayerWeight(LArmLayerHash, 0);
+            animator.SetLayerWeight(LArmLayerIndex, 0);
             WalkSlideOff();
         }
 
