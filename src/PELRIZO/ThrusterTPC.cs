@@ -452,7 +452,7 @@ namespace PELRIZO
         // Key presses last one frame, which may run no physics step or several, so they are kept
         // here once a frame, by the first FixedUpdate or else by Update, until a FixedUpdate reads
         // them.
-        private System.Collections.Generic.List<KeyCode> pressedKeys = new System.Collections.Generic.List<KeyCode>();
+        private List<KeyCode> pressedKeys = new List<KeyCode>();
         private int keyFrame = -1;
         private static readonly KeyCode[] controlKeys = new KeyCode[] { KeyCode.Q, KeyCode.Space, KeyCode.LeftControl };
 
@@ -1218,9 +1218,8 @@ namespace PELRIZO
             // jump or boost start.
             if (((jumpsequence == 0) || jumpsequence > 2) && !IsBoost || !CanControl)
             {
-                float test = 0;
-                test = DirectionAdjustCam(Inputxy);
-                NowDirection = Quaternion.Euler(0, test, 0) * Vector3.forward;
+                float angle = DirectionAdjustCam(Inputxy);
+                NowDirection = Quaternion.Euler(0, angle, 0) * Vector3.forward;
                 preDirection = NowDirection;
             }
 
@@ -1385,20 +1384,20 @@ namespace PELRIZO
 
             Vector3 _DirectionIn = vector.normalized;
 
-            float C = 0;
+            float angle = 0;
             if (MovebyCam)
             {
                 // With MovebyCam the angle is relative to the character, because LerpFlont keeps
                 // the body facing the camera. Otherwise the camera's yaw minus the body's yaw is
                 // added, so that input follows the screen.
-                C = Mathf.Atan2(_DirectionIn.x, _DirectionIn.z) * (180 / Mathf.PI);
+                angle = Mathf.Atan2(_DirectionIn.x, _DirectionIn.z) * (180 / Mathf.PI);
             }
             else
             {
-                C = Mathf.Atan2(_DirectionIn.x, _DirectionIn.z) * (180 / Mathf.PI) + cameraTransform.rotation.eulerAngles.y - transform.rotation.eulerAngles.y;
+                angle = Mathf.Atan2(_DirectionIn.x, _DirectionIn.z) * (180 / Mathf.PI) + cameraTransform.rotation.eulerAngles.y - transform.rotation.eulerAngles.y;
             }
 
-            return C;
+            return angle;
         }
 
         private void LerpFlont()
@@ -1535,9 +1534,9 @@ namespace PELRIZO
                     xycache = new Vector2(0, 1);
                 }
 
-                float A = DirectionAdjustCam(xycache);
+                float angle = DirectionAdjustCam(xycache);
 
-                NowDirection = Quaternion.Euler(0, A, 0) * Vector3.forward;
+                NowDirection = Quaternion.Euler(0, angle, 0) * Vector3.forward;
 
 
                 preDirection = NowDirection;
@@ -1561,17 +1560,17 @@ namespace PELRIZO
                     {
                         if (SlidePrefab != null)
                         {
-                            GameObject hoge = Instantiate(SlidePrefab, FootPoints[i]);
+                            GameObject slideEffect = Instantiate(SlidePrefab, FootPoints[i]);
 
-                            hoge.transform.rotation = Quaternion.Euler(0, A + this.transform.rotation.eulerAngles.y, 0);
+                            slideEffect.transform.rotation = Quaternion.Euler(0, angle + this.transform.rotation.eulerAngles.y, 0);
 
-                            SlideEffects.Add(hoge);
+                            SlideEffects.Add(slideEffect);
                         }
                     }
                     if (SEThrustPrefab != null)
                     {
-                        GameObject hogea = Instantiate(SEThrustPrefab, transform);
-                        SlideEffects.Add(hogea);
+                        GameObject thrustSound = Instantiate(SEThrustPrefab, transform);
+                        SlideEffects.Add(thrustSound);
                     }
 
                 }
@@ -1741,8 +1740,7 @@ namespace PELRIZO
             // Grounded means the ray from the pivot hits something within raycastfootlevel
             // straight down. The distance is measured from the transform's position, not from the
             // feet.
-            bool JumpTest = Physics.Raycast(transform.position, Vector3.down, raycastfootlevel);
-            IsGrounded = JumpTest;
+            IsGrounded = Physics.Raycast(transform.position, Vector3.down, raycastfootlevel);
         }
 
 
