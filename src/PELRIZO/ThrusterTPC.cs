@@ -1303,14 +1303,13 @@ namespace PELRIZO
             else
             {
 
-                Vector3 vector = rb.velocity;
-                float magSpeed = vector.magnitude;
+                float magSpeed = rb.velocity.magnitude;
 
                 // The hover blend parameter uses the real speed rather than the input. With
                 // DefaultSpeed 15, a speed of about 7.1 already reaches ±1 (7.1 / 15 × 2.1 ≈ 1),
                 // so the run animation saturates at roughly half the top speed.
-                animator.SetFloat(vectorxName, Mathf.Clamp(NowDirection.x * magSpeed * divisionDefaultSpeed * 2.1f * 1, -1, 1));
-                animator.SetFloat(vectoryName, Mathf.Clamp(NowDirection.z * magSpeed * divisionDefaultSpeed * 2.1f * 1, -1, 1));
+                animator.SetFloat(vectorxName, Mathf.Clamp(NowDirection.x * magSpeed * divisionDefaultSpeed * 2.1f, -1, 1));
+                animator.SetFloat(vectoryName, Mathf.Clamp(NowDirection.z * magSpeed * divisionDefaultSpeed * 2.1f, -1, 1));
 
             }
             // The hover loop sound and the trails start on the step where speed rises from near
@@ -1390,11 +1389,11 @@ namespace PELRIZO
                 // With MovebyCam the angle is relative to the character, because LerpFlont keeps
                 // the body facing the camera. Otherwise the camera's yaw minus the body's yaw is
                 // added, so that input follows the screen.
-                angle = Mathf.Atan2(_DirectionIn.x, _DirectionIn.z) * (180 / Mathf.PI);
+                angle = Mathf.Atan2(_DirectionIn.x, _DirectionIn.z) * Mathf.Rad2Deg;
             }
             else
             {
-                angle = Mathf.Atan2(_DirectionIn.x, _DirectionIn.z) * (180 / Mathf.PI) + cameraTransform.rotation.eulerAngles.y - transform.rotation.eulerAngles.y;
+                angle = Mathf.Atan2(_DirectionIn.x, _DirectionIn.z) * Mathf.Rad2Deg + cameraTransform.rotation.eulerAngles.y - transform.rotation.eulerAngles.y;
             }
 
             return angle;
@@ -1624,12 +1623,12 @@ namespace PELRIZO
             }
             // While boosting, downward speed is clamped to 0, so the character cannot fall during
             // the burn. Upward speed is left as it is.
-            Vector3 vector2 = rb.velocity;
-            if (vector2.y < 0)
+            Vector3 velocity = rb.velocity;
+            if (velocity.y < 0)
             {
-                vector2.y = 0;
+                velocity.y = 0;
             }
-            rb.velocity = vector2;
+            rb.velocity = velocity;
         }
 
         public void StopThrustEffect()
