@@ -41,14 +41,14 @@ namespace PELRIZO
             {
                 case Syncmode.GameObject:
 
-                    if ((syncmode == Syncmode.GameObject) && (BaseObject != null))
+                    if (BaseObject != null)
                     {
                         ActiveValue = BaseObject.activeInHierarchy;
                     }
                     break;
 
                 case Syncmode.Renderer:
-                    if ((syncmode == Syncmode.Renderer) && (BaseRenderer != null))
+                    if (BaseRenderer != null)
                     {
                         ActiveValue = BaseRenderer.enabled;
                     }

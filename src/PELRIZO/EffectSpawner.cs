@@ -61,21 +61,20 @@ namespace PELRIZO
             // is skipped.
             for (int i = 0; i < effectManager.effectpresets[ID].effectsID.Length; i++)
             {
-                int num = effectManager.effectpresets[ID].effectsID[i];
-                if (num == -1) { continue; }
-                GameObject prefab = effectManager.effects[num].effectPrefab;
+                int effectID = effectManager.effectpresets[ID].effectsID[i];
+                if (effectID == -1) { continue; }
+                GameObject prefab = effectManager.effects[effectID].effectPrefab;
                 if (prefab != null)
                 {
 
-                    var g = Instantiate(prefab, effectManager.effects[num].effectPoint.position, effectManager.effects[num].effectPoint.rotation);
+                    var g = Instantiate(prefab, effectManager.effects[effectID].effectPoint.position, effectManager.effects[effectID].effectPoint.rotation);
                     // Parented first so the rotation fix and offset apply in the effect point's
                     // local space.
-                    g.transform.parent = effectManager.effects[num].effectPoint;
+                    g.transform.parent = effectManager.effects[effectID].effectPoint;
                     Vector3 localEulerAngles = g.transform.localRotation.eulerAngles;
-                    Vector3 q = effectManager.effects[num].adjustrotate;
+                    Vector3 q = effectManager.effects[effectID].adjustrotate;
                     g.transform.localRotation = Quaternion.Euler(new Vector3(localEulerAngles.x + q.x, localEulerAngles.y + q.y, localEulerAngles.z + q.z));
-                    Vector3 v = effectManager.effects[num].offsetposition;
-                    g.transform.localPosition += v;
+                    g.transform.localPosition += effectManager.effects[effectID].offsetposition;
                     if (ikactiver != null)
                     {
                         SampleProjectile p = g.GetComponent<SampleProjectile>();
@@ -95,14 +94,14 @@ namespace PELRIZO
 
                     // Detached only after placement and aiming, so a root effect keeps its world
                     // spawn pose but no longer follows the point.
-                    if (effectManager.effects[num].release == release.root)
+                    if (effectManager.effects[effectID].release == release.root)
                     {
                         g.transform.parent = null;
                     }
                     // The scale is set after any detach, so a scale of 0 makes the effect
                     // invisible.
-                    g.transform.localScale = Vector3.one * effectManager.effects[num].scale;
-                    if (effectManager.effects[num].Stock)
+                    g.transform.localScale = Vector3.one * effectManager.effects[effectID].scale;
+                    if (effectManager.effects[effectID].Stock)
                     {
                         StockEffects newstock = new StockEffects();
                         newstock.spawnedEfects = g;

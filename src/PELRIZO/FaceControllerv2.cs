@@ -456,7 +456,6 @@ namespace PELRIZO
             if (exp.Effect)
             {
                 NowEffectID = a;
-                MaskShapeID = new int[exp.ShapeID.Length];
                 // MaskShapeID now refers to the same array as the effect preset's ShapeID, so
                 // later masking follows exactly the shapes of the active effect.
                 MaskShapeID = exp.ShapeID;
@@ -577,7 +576,6 @@ namespace PELRIZO
             if (exp.Effect)
             {
                 NowEffectID = a;
-                MaskShapeID = new int[exp.ShapeID.Length];
                 MaskShapeID = exp.ShapeID;
                 for (int i = 0; i < exp.ShapeID.Length; i++)
                 {
@@ -731,14 +729,14 @@ namespace PELRIZO
                     }
                 }
                 ToggleLip = !ToggleLip;
-                int i1 = Random.Range(0, LipID.Length);
+                int nextLipID = Random.Range(0, LipID.Length);
                 if (ToggleLip)
                 {
                     NowLipID = -1;
                 }
                 else
                 {
-                    NowLipID = i1;
+                    NowLipID = nextLipID;
                     FaceShapeSet exp = FaceExpPreset[LipID[NowLipID]];
                     for (int i = 0; i < exp.ShapeID.Length; i++)
                     {

@@ -20,8 +20,7 @@ namespace PELRIZO
             {
                 // Each object flips from its own activeSelf, so mixed states stay mixed rather
                 // than all matching.
-                bool a = gameObjects[i].activeSelf;
-                gameObjects[i].SetActive(!a);
+                gameObjects[i].SetActive(!gameObjects[i].activeSelf);
             }
             ClickSoundPlay();
         }
