@@ -91,8 +91,7 @@ namespace UnityEngine
             keys.Clear();
         }
 
-        static List<MonoBehaviour> Live() =>
-            objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.enabled && b.awoken).ToList();
+        static List<MonoBehaviour> Live() => Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.enabled && b.awoken).ToList();
 
         static void SendAll(string message)
         {

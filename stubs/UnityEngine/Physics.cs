@@ -73,7 +73,7 @@ namespace UnityEngine
             velocity *= Math.Max(0, 1 - drag * dt);
             acceleration = velocityChange = Vector3.zero;
             transform.position += velocity * dt;
-            foreach (Collider own in GetComponents<Collider>().Where(c => c.enabled && !c.isTrigger))
+            foreach (Collider own in gameObject.GetComponents<Collider>().Where(c => c.enabled && !c.isTrigger))
             {
                 foreach (Collider other in Physics.Live().Where(c => !c.isTrigger && c.gameObject != gameObject))
                 {
@@ -87,8 +87,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        T[] GetComponents<T>() => gameObject.components.OfType<T>().ToArray();
     }
 
     public static class Physics
@@ -97,8 +95,7 @@ namespace UnityEngine
         const int DefaultRaycastLayers = ~(1 << 2);
         internal static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        internal static List<Collider> Live() =>
-            Host.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Collider>().Where(c => c.enabled).ToList();
+        internal static List<Collider> Live() => Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToList();
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) =>
             Raycast(new Ray(origin, direction), out _, maxDistance, DefaultRaycastLayers);
@@ -144,7 +141,7 @@ namespace UnityEngine
 
         internal static void Simulate(float dt)
         {
-            foreach (Rigidbody body in Host.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Rigidbody>().ToList()) { body.Step(dt); }
+            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>()) { body.Step(dt); }
             List<Collider> live = Live();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < live.Count; i++)
