@@ -8,7 +8,6 @@ public class CameraTests
     // The camera pad's centre is at (1080, 160); a pointer 100 px off is full input.
     const string Right = "pointer down CameraPad 1180 160", Up = "pointer down CameraPad 1080 260", Release = "pointer up CameraPad 1080 160";
     static Transform Pivot => Scene.Find("CameraPivot").transform;
-    static float Signed(float angle) => angle > 180 ? angle - 360 : angle;
 
     [Fact]
     public void TheCameraPadTurnsThePivotWithinThePitchLimits()
@@ -17,7 +16,7 @@ public class CameraTests
         Scene.Run("step", Right, "step 10", Release);
         Assert.InRange(Pivot.localRotation.eulerAngles.y, 5f, 10.1f);
         Scene.Run(Up, "step 100", Release);
-        float pitch = Signed(Pivot.localRotation.eulerAngles.x);
+        float pitch = CameraControll.NormalizeEulerAngles(Pivot.localRotation.eulerAngles).x;
         Assert.InRange(pitch, -30f, -28f);
         // The brain puts the main camera behind the turned pivot, looking along it.
         Assert.True(Vector3.Dot(Scene.Find("Main Camera").transform.forward, Pivot.forward) > 0.99f);
@@ -97,9 +96,10 @@ public class CameraTests
     {
         Scene.Build();
         Scene.Run("step", Right, "step 10", Up, "step 10", Release, "step");
-        Vector3 pivot = Pivot.localRotation.eulerAngles, head = Scene.Find("Head").transform.localRotation.eulerAngles;
-        Assert.Equal(Signed(pivot.y), Signed(head.y), 1);
-        Assert.Equal(Signed(pivot.x), Signed(head.x), 1);
+        Vector3 pivot = CameraControll.NormalizeEulerAngles(Pivot.localRotation.eulerAngles);
+        Vector3 head = CameraControll.NormalizeEulerAngles(Scene.Find("Head").transform.localRotation.eulerAngles);
+        Assert.Equal(pivot.y, head.y, 1);
+        Assert.Equal(pivot.x, head.x, 1);
     }
 
     [Fact]
@@ -108,9 +108,10 @@ public class CameraTests
         Scene.Build();
         DemoScene.Set(Scene.Get<BoneRotationSync>("Player"), "weightY", 0.5f, "weightX", 0f);
         Scene.Run("step", Right, "step 10", Up, "step 10", Release, "step");
-        Vector3 pivot = Pivot.localRotation.eulerAngles, head = Scene.Find("Head").transform.localRotation.eulerAngles;
-        Assert.Equal(Signed(pivot.y) / 2, Signed(head.y), 1);
-        Assert.Equal(0f, Signed(head.x), 1);
+        Vector3 pivot = CameraControll.NormalizeEulerAngles(Pivot.localRotation.eulerAngles);
+        Vector3 head = CameraControll.NormalizeEulerAngles(Scene.Find("Head").transform.localRotation.eulerAngles);
+        Assert.Equal(pivot.y / 2, head.y, 1);
+        Assert.Equal(0f, head.x, 1);
     }
 
     [Fact]
