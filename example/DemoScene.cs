@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
+using System.Linq;
 using Cinemachine;
 using CombatGirlsCharacterPack;
 using PELRIZO;
@@ -23,12 +23,7 @@ public static class DemoScene
     {
         for (int i = 0; i < fields.Length; i += 2)
         {
-            FieldInfo f = null;
-            for (Type t = target.GetType(); f == null; t = t.BaseType)
-            {
-                f = t.GetField((string)fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            }
-            f.SetValue(target, fields[i + 1]);
+            UnityEngine.Object.Fields(target.GetType()).First(f => f.Name == (string)fields[i]).SetValue(target, fields[i + 1]);
         }
         return target;
     }
